@@ -1,0 +1,109 @@
+using System;
+using System.IO;
+using System.Text;
+using System.Net;
+using System.Xml;
+using System.Security.Cryptography.X509Certificates;
+using System.Net.Security;
+
+namespace miscCDC
+{
+    public class miscNHIMI
+    {
+        public class VNHI_Download_Jason
+        {
+            public string RtnCode { get; set; }
+            public string Tx_result_txt { get; set; }
+            public string Tx_result_json { get; set; }
+        }
+
+        public string EncodeTo64(string toEncode)
+        {
+            var toEncodeAsBytes = System.Text.ASCIIEncoding.ASCII.GetBytes(toEncode);
+            var returnValue = System.Convert.ToBase64String(toEncodeAsBytes);
+            return returnValue;
+        }
+
+        public string pubPOST_jason(string vURL, string jFile)
+        {
+            StreamReader srData = new StreamReader(jFile);
+            string sTmp = srData.ReadToEnd();
+            srData.Close();
+            byte[] buffer = Encoding.UTF8.GetBytes(sTmp);
+
+            // SSL/TLS for HTTPS
+            ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
+            ServicePointManager.ServerCertificateValidationCallback =
+                new RemoteCertificateValidationCallback(
+                    delegate (object s, X509Certificate cert,
+                               X509Chain chain, SslPolicyErrors err)
+                    {
+                        return true;
+                    });
+
+            HttpWebRequest httpRequest = (HttpWebRequest)WebRequest.Create(vURL);
+            httpRequest.Method = "POST";
+            httpRequest.ContentType = "application/json";
+            httpRequest.ContentLength = buffer.Length;
+
+            using (Stream stream = httpRequest.GetRequestStream())
+            {
+                stream.Write(buffer, 0, buffer.Length);
+            }
+
+            try
+            {
+                HttpWebResponse response = (HttpWebResponse)httpRequest.GetResponse();
+                StreamReader sr = new StreamReader(response.GetResponseStream());
+
+                String Tx_result_json = sr.ReadToEnd();
+                String sJ = Tx_result_json;
+                File.WriteAllText("pubPOSTResponse.jason", sJ);
+
+                return Tx_result_json;
+            }
+            catch (WebException e)
+            {
+                StreamReader sr = new StreamReader(e.Response.GetResponseStream());
+                return sr.ReadToEnd();
+            }
+        }
+
+        public string Post_NHIIMI01(string vFunc, string SOAPxml)
+        {
+            string nhiII = "https://medcloudws.nhi.gov.tw:7008/imie0000/NHIIMI01.asmx";
+
+            // Create a soap-envelope and load xml data into there from
+            // some third party.
+            XmlDocument SOAPReqBody = new XmlDocument();
+            SOAPReqBody.LoadXml(SOAPxml);
+            string soapstr = SOAPReqBody.OuterXml;
+            byte[] buffer = Encoding.UTF8.GetBytes(soapstr);
+
+            // SSL/TLS for HTTPS
+            ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
+
+            // Create HttpWebRequest.
+            HttpWebRequest httpRequest =
+              (HttpWebRequest)WebRequest.Create(nhiII);
+            httpRequest.Method = "POST";
+            httpRequest.ContentType = "text/xml; charset=utf-8";
+            httpRequest.ContentLength = buffer.Length;
+            httpRequest.Headers.Add("SOAPaction", "http://localhost/" + vFunc);
+
+            using (Stream stream = httpRequest.GetRequestStream())
+            {
+                stream.Write(buffer, 0, buffer.Length);
+            }
+
+            // Get HttpWebResponse
+            HttpWebResponse httpResponse =
+                (HttpWebResponse)httpRequest.GetResponse();
+
+            StreamReader responseStream =
+                new StreamReader(httpResponse.GetResponseStream());
+
+            return responseStream.ReadToEnd();
+        }
+    }
+}
