@@ -20,6 +20,7 @@ namespace miscCDC
         public string nMSGID;
         public string error_list;
         public string Model;
+        public string API_URL = "https://10.241.219.42:50000/api/";
 
         public string GetErrMsg()
         {
@@ -57,7 +58,7 @@ namespace miscCDC
                 DATA_LIST = xmlStr
             });
 
-            string URL = "https://10.241.219.42:50000/api/UpExcCdcAPI";
+            string URL = API_URL + "UpExcCdcAPI";
             var objResult = JsonConvert.DeserializeObject(PostProduct(URL, postJSon));
 
             if (objResult.ToString() == "1")
@@ -90,7 +91,7 @@ namespace miscCDC
                 EncodeData = 0
             };
 
-            URL = "https://10.241.219.42:50000/api/GetHIVDRInfoAPI";
+            URL = API_URL + "GetHIVDRInfoAPI";
             string rtStr = PostProduct(URL, JsonConvert.SerializeObject(apiModell));
             return rtStr;
         }

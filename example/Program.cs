@@ -1,0 +1,13 @@
+// The library's one short example: runs its jobs against the stand-in in stubs/ whose base URL is the argument,
+// e.g. `dotnet run --project example http://127.0.0.1:5000`.
+using System;
+using miscCDC;
+
+string stub = args[0];
+
+var hivdr = new miscHIVDR { API_URL = stub + "/api/" };
+int rtn = hivdr.Misc_Upload_CDC("0101090517",
+    "<ROW><PTNT_ID>A100000001</PTNT_ID><CASESTATUS>1</CASESTATUS></ROW>" +
+    "<ROW><PTNT_ID>B200000002</PTNT_ID><CASESTATUS>1</CASESTATUS></ROW>");
+Console.WriteLine("Misc_Upload_CDC: " + rtn + ", GetErrMsg: " + hivdr.GetErrMsg());
+Console.WriteLine("Misc_DLHIVDR: " + hivdr.Misc_DLHIVDR("0101090517", "2026/12/15", "D001", "A100000001"));
