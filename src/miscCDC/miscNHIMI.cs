@@ -10,6 +10,8 @@ namespace miscCDC
 {
     public class miscNHIMI
     {
+        public string nhiII = "https://medcloudws.nhi.gov.tw:7008/imie0000/NHIIMI01.asmx";
+
         public class VNHI_Download_Jason
         {
             public string RtnCode { get; set; }
@@ -71,8 +73,6 @@ namespace miscCDC
 
         public string Post_NHIIMI01(string vFunc, string SOAPxml)
         {
-            string nhiII = "https://medcloudws.nhi.gov.tw:7008/imie0000/NHIIMI01.asmx";
-
             // Create a soap-envelope and load xml data into there from
             // some third party.
             XmlDocument SOAPReqBody = new XmlDocument();
