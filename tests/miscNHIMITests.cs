@@ -1,5 +1,14 @@
+using System;
 using System.IO;
+using System.Linq;
+using System.Net;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Xml;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.Hosting;
 using miscCDC;
 using Xunit;
 
@@ -8,7 +17,7 @@ public class miscNHIMITests
     miscNHIMI nhimi = new miscNHIMI { nhiII = Stub.URL + "/imie0000/NHIIMI01.asmx" };
 
     [Fact]
-    public void EncodeTo64_GivesBase64OfAsciiBytes()
+    public void EncodeTo64_GivesBase64OfUtf8Bytes()
     {
         Assert.Equal("SElWRFI=", nhimi.EncodeTo64("HIVDR"));
         Assert.Equal("", nhimi.EncodeTo64(""));
@@ -41,5 +50,32 @@ public class miscNHIMITests
         Assert.Equal(reply, File.ReadAllText("pubPOSTResponse.jason"));
 
         Assert.Contains("<soap:Fault>", nhimi.pubPOST_jason(nhimi.nhiII, jFile));
+    }
+
+    // A server on 127.0.0.1 whose self-signed certificate nobody trusts.
+    static readonly string UntrustedURL = StartUntrusted();
+
+    static string StartUntrusted()
+    {
+        var cert = new CertificateRequest("CN=127.0.0.1", RSA.Create(2048), HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1)
+            .CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddDays(1));
+        var builder = WebApplication.CreateBuilder();
+        builder.WebHost.ConfigureKestrel(k => k.Listen(IPAddress.Loopback, 0, l => l.UseHttps(cert)));
+        var app = builder.Build();
+        app.Run(c => c.Response.WriteAsync("untrusted reply"));
+        app.Start();
+        return app.Urls.First();
+    }
+
+    [Fact]
+    public void Https_UntrustedCertificateIsRefused()
+    {
+        string jFile = Path.GetTempFileName();
+        File.WriteAllText(jFile, "{}");
+        Assert.NotEqual("untrusted reply", nhimi.pubPOST_jason(UntrustedURL, jFile));
+
+        new miscHIVDR { API_URL = Stub.URL + "/api/" }.Misc_DLHIVDR("0101090517", "2026/12/15", "D001", "B200000002");
+        nhimi.nhiII = UntrustedURL;
+        Assert.Throws<WebException>(() => nhimi.Post_NHIIMI01("QueryData", "<QueryData/>"));
     }
 }

@@ -38,12 +38,14 @@ namespace miscCDC
                     delegate (object s, X509Certificate cert,
                                X509Chain chain, SslPolicyErrors err)
                     {
-                        return true;
+                        return err == SslPolicyErrors.None;
                     });
 
-            HttpClient httpClient = new HttpClient();
-            var httpResult = httpClient.PostAsync(URL, httpContent).Result;
-            return httpResult.Content.ReadAsStringAsync().Result;
+            using (HttpClient httpClient = new HttpClient())
+            using (var httpResult = httpClient.PostAsync(URL, httpContent).Result)
+            {
+                return httpResult.Content.ReadAsStringAsync().Result;
+            }
         }
 
         public int Misc_Upload_CDC(string HOSP_ID, string dbInnerXml)
@@ -59,7 +61,7 @@ namespace miscCDC
             });
 
             string URL = API_URL + "UpExcCdcAPI";
-            var objResult = JsonConvert.DeserializeObject(PostProduct(URL, postJSon));
+            var objResult = JsonConvert.DeserializeObject(PostProduct(URL, postJSon)) ?? "";
 
             if (objResult.ToString() == "1")
             {

@@ -21,7 +21,7 @@ namespace miscCDC
 
         public string EncodeTo64(string toEncode)
         {
-            var toEncodeAsBytes = System.Text.ASCIIEncoding.ASCII.GetBytes(toEncode);
+            var toEncodeAsBytes = System.Text.Encoding.UTF8.GetBytes(toEncode);
             var returnValue = System.Convert.ToBase64String(toEncodeAsBytes);
             return returnValue;
         }
@@ -40,7 +40,7 @@ namespace miscCDC
                     delegate (object s, X509Certificate cert,
                                X509Chain chain, SslPolicyErrors err)
                     {
-                        return true;
+                        return err == SslPolicyErrors.None;
                     });
 
             HttpWebRequest httpRequest = (HttpWebRequest)WebRequest.Create(vURL);
@@ -59,6 +59,7 @@ namespace miscCDC
                 StreamReader sr = new StreamReader(response.GetResponseStream());
 
                 String Tx_result_json = sr.ReadToEnd();
+                sr.Close();
                 String sJ = Tx_result_json;
                 File.WriteAllText("pubPOSTResponse.jason", sJ);
 
@@ -66,8 +67,11 @@ namespace miscCDC
             }
             catch (WebException e)
             {
+                if (e.Response == null) return e.Message;
                 StreamReader sr = new StreamReader(e.Response.GetResponseStream());
-                return sr.ReadToEnd();
+                String sErr = sr.ReadToEnd();
+                sr.Close();
+                return sErr;
             }
         }
 
@@ -103,7 +107,9 @@ namespace miscCDC
             StreamReader responseStream =
                 new StreamReader(httpResponse.GetResponseStream());
 
-            return responseStream.ReadToEnd();
+            String sResult = responseStream.ReadToEnd();
+            responseStream.Close();
+            return sResult;
         }
     }
 }
