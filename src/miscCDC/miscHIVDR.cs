@@ -3,7 +3,6 @@ using System.Net.Http;
 using System.Text;
 using ExchangeXML_DLL;
 using Newtonsoft.Json;
-using miscCDC;
 using System.Net;
 using System.Security.Cryptography.X509Certificates;
 using System.Net.Security;
