@@ -78,10 +78,7 @@ namespace miscCDC
 
         public string Misc_DLHIVDR(string HOSP_ID, string RDATE, string DISPID, string PTNT_ID)
         {
-            string URL = String.Empty;
-            GetHIVDRInfoAPI apiModell = null;
-
-            apiModell = new GetHIVDRInfoAPI()
+            GetHIVDRInfoAPI apiModel = new GetHIVDRInfoAPI()
             {
                 HOS_ID = HOSP_ID,
                 FUNC_DATE = RDATE,
@@ -92,9 +89,8 @@ namespace miscCDC
                 EncodeData = 0
             };
 
-            URL = API_URL + "GetHIVDRInfoAPI";
-            string rtStr = PostProduct(URL, JsonConvert.SerializeObject(apiModell));
-            return rtStr;
+            string URL = API_URL + "GetHIVDRInfoAPI";
+            return PostProduct(URL, JsonConvert.SerializeObject(apiModel));
         }
 
         public class ExcCdcPostDataApiModel
