@@ -60,8 +60,7 @@ namespace miscCDC
 
                 String Tx_result_json = sr.ReadToEnd();
                 sr.Close();
-                String sJ = Tx_result_json;
-                File.WriteAllText("pubPOSTResponse.jason", sJ);
+                File.WriteAllText("pubPOSTResponse.jason", Tx_result_json);
 
                 return Tx_result_json;
             }
