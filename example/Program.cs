@@ -12,7 +12,7 @@ int rtn = hivdr.Misc_Upload_CDC("0101090517",
 Console.WriteLine("Misc_Upload_CDC: " + rtn + ", GetErrMsg: " + hivdr.GetErrMsg());
 Console.WriteLine("Misc_DLHIVDR: " + hivdr.Misc_DLHIVDR("0101090517", "2026/12/15", "D001", "A100000001"));
 
-var nhimi = new miscNHIMI { nhiII = stub + "/imie0000/NHIIMI01.asmx" };
+var nhimi = new miscNHIMI { NHIIMI01_URL = stub + "/imie0000/NHIIMI01.asmx" };
 Console.WriteLine("EncodeTo64: " + nhimi.EncodeTo64("0101090517"));
 string jFile = System.IO.Path.GetTempFileName();
 System.IO.File.WriteAllText(jFile,

@@ -14,7 +14,7 @@ using Xunit;
 
 public class miscNHIMITests
 {
-    miscNHIMI nhimi = new miscNHIMI { nhiII = Stub.URL + "/imie0000/NHIIMI01.asmx" };
+    miscNHIMI nhimi = new miscNHIMI { NHIIMI01_URL = Stub.URL + "/imie0000/NHIIMI01.asmx" };
 
     [Fact]
     public void EncodeTo64_GivesBase64OfUtf8Bytes()
@@ -49,7 +49,7 @@ public class miscNHIMITests
         Assert.Contains("\"HOSP_DEQ_NO\":\"HV0101\"", reply);
         Assert.Equal(reply, File.ReadAllText("pubPOSTResponse.jason"));
 
-        Assert.Contains("<soap:Fault>", nhimi.pubPOST_jason(nhimi.nhiII, jFile));
+        Assert.Contains("<soap:Fault>", nhimi.pubPOST_jason(nhimi.NHIIMI01_URL, jFile));
     }
 
     // A server on 127.0.0.1 whose self-signed certificate nobody trusts.
@@ -75,7 +75,7 @@ public class miscNHIMITests
         Assert.NotEqual("untrusted reply", nhimi.pubPOST_jason(UntrustedURL, jFile));
 
         new miscHIVDR { API_URL = Stub.URL + "/api/" }.Misc_DLHIVDR("0101090517", "2026/12/15", "D001", "B200000002");
-        nhimi.nhiII = UntrustedURL;
+        nhimi.NHIIMI01_URL = UntrustedURL;
         Assert.Throws<WebException>(() => nhimi.Post_NHIIMI01("QueryData", "<QueryData/>"));
     }
 }

@@ -10,7 +10,7 @@ namespace miscCDC
 {
     public class miscNHIMI
     {
-        public string nhiII = "https://medcloudws.nhi.gov.tw:7008/imie0000/NHIIMI01.asmx";
+        public string NHIIMI01_URL = "https://medcloudws.nhi.gov.tw:7008/imie0000/NHIIMI01.asmx";
 
         public class VNHI_Download_Jason
         {
@@ -88,7 +88,7 @@ namespace miscCDC
 
             // Create HttpWebRequest.
             HttpWebRequest httpRequest =
-              (HttpWebRequest)WebRequest.Create(nhiII);
+              (HttpWebRequest)WebRequest.Create(NHIIMI01_URL);
             httpRequest.Method = "POST";
             httpRequest.ContentType = "text/xml; charset=utf-8";
             httpRequest.ContentLength = buffer.Length;
